@@ -12,6 +12,7 @@ public abstract class Scene
   {
     PlayerPrefs.file = Path.GetTempFileName();
     PerspectiveManager.is3D = true;
+    Screen.SetResolution(1920, 1080, false);
     Host.NewScene("scTest");
   }
 
