@@ -31,4 +31,9 @@ public abstract class Scene
     Close(expected.y, actual.y);
     Close(expected.z, actual.z);
   }
+  protected static void Close(Quaternion expected, Quaternion actual)
+  {
+    Close(expected * Vector3.forward, actual * Vector3.forward);
+    Close(expected * Vector3.up, actual * Vector3.up);
+  }
 }
