@@ -92,7 +92,7 @@ namespace UnityEngine
     public Matrix4x4 transform;
   }
 
-  // A collider without a size: it is hit only where a ray passes through its position.
+  // A collider without a size: ray tests pass through it.
   public class Collider : Component
   {
     public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
@@ -124,7 +124,7 @@ namespace UnityEngine
       Raycast(new Ray(start, end - start), out _, (end - start).magnitude);
 
     // The nearest active collider whose box the ray enters within maxDistance; a ray that starts
-    // inside a box does not hit it.
+    // inside a box does not hit it, and a collider without a size is never hit.
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
     {
       hitInfo = default;
@@ -132,6 +132,7 @@ namespace UnityEngine
       foreach (var c in Host.Live<Collider>())
       {
         var b = c.bounds;
+        if (b.extents.sqrMagnitude == 0) continue;
         float near = float.NegativeInfinity, far = float.PositiveInfinity;
         for (var i = 0; i < 3; i++)
         {
