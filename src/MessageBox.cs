@@ -23,8 +23,7 @@ public class MessageBox : MonoBehaviour
     mMainCamera = GameObject.FindWithTag("MainCamera").camera;
     mTransform = transform;
     mTarget = owner.transform;
-    // A default Bounds starts at the origin, so Encapsulate also takes in the world origin.
-    var bounds = new Bounds();
+    var bounds = mTarget.GetComponentInChildren<Renderer>().bounds;
     foreach (var r in mTarget.GetComponentsInChildren<Renderer>())
     {
       bounds.Encapsulate(r.bounds);
