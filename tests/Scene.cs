@@ -37,3 +37,15 @@ public abstract class Scene
     Close(expected * Vector3.up, actual * Vector3.up);
   }
 }
+
+// Receives the test's messages: how many came and the last value.
+public class Probe : MonoBehaviour
+{
+  public int calls;
+  public object last;
+  void Hit(object value)
+  {
+    calls++;
+    last = value;
+  }
+}
