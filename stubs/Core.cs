@@ -208,7 +208,7 @@ namespace UnityEngine
 
     public void StopAllCoroutines()
     {
-      foreach (var c in Host.coroutines) if (c.owner == (object)this) c.done = true;
+      foreach (var c in Host.coroutines) if (ReferenceEquals(c.owner, this)) c.done = true;
     }
   }
 
