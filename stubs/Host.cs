@@ -55,12 +55,12 @@ namespace UnityEngine
       frame++;
       Time.Advance(seconds);
       foreach (var b in Running()) if (!b.started && Valid(b)) { b.started = true; Call(b, "Start"); }
-      foreach (var b in Running()) if (b.started && Valid(b)) Call(b, "FixedUpdate");
+      Each("FixedUpdate");
       RunCoroutines(Phase.Fixed);
-      foreach (var b in Running()) if (b.started && Valid(b)) Call(b, "Update");
+      Each("Update");
       RunCoroutines(Phase.Update);
       foreach (var b in Running()) if (Valid(b) && b.GetComponent<Camera>()) Call(b, "OnPreRender");
-      foreach (var b in Running()) if (b.started && Valid(b)) Call(b, "OnGUI");
+      Each("OnGUI");
       RunCoroutines(Phase.EndOfFrame);
       keysUp.Clear();
       buttons.Clear();
@@ -77,6 +77,12 @@ namespace UnityEngine
       objects.Where(g => g.live && g.activeInHierarchy).SelectMany(g => g.components.OfType<T>());
     static List<MonoBehaviour> Running() => Live<MonoBehaviour>().Where(b => b.enabled).ToList();
     static bool Valid(MonoBehaviour b) => b.enabled && b.gameObject.live && b.gameObject.activeInHierarchy;
+
+    // Calls the message on every started behaviour that is still enabled and in the scene.
+    static void Each(string message)
+    {
+      foreach (var b in Running()) if (b.started && Valid(b)) Call(b, message);
+    }
 
     // Calls a script's method by name; an IEnumerator result runs as a coroutine.
     internal static bool Call(MonoBehaviour b, string method, object value = null)
