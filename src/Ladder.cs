@@ -33,6 +33,7 @@ public class Ladder : MonoBehaviour
   /// </summary>
   void OnTopTriggerEnter(Collider col)
   {
+    if (!col.CompareTag("Player")) return;
     if (!mTaking)
     {
       prepare();
@@ -50,6 +51,7 @@ public class Ladder : MonoBehaviour
   /// </summary>
   void OnBottomTriggerEnter(Collider col)
   {
+    if (!col.CompareTag("Player")) return;
     if (!mTaking)
     {
       prepare();
@@ -64,11 +66,15 @@ public class Ladder : MonoBehaviour
 
   void OnTopTriggerExit(Collider col)
   {
+    if (!col.CompareTag("Player")) return;
+    mPrepare = false;
     mHightlightObject.ConstantOff();
   }
 
   void OnBottomTriggerExit(Collider col)
   {
+    if (!col.CompareTag("Player")) return;
+    mPrepare = false;
     mHightlightObject.ConstantOff();
   }
 
@@ -124,7 +130,7 @@ public class Ladder : MonoBehaviour
     // The climb lasts until the opposite trigger clears mTaking.
     while (mTaking)
     {
-      mTriggedObject.Translate(dir * Time.deltaTime, Space.World);
+      mTriggedObject.Translate(dir * speed * Time.deltaTime, Space.World);
       yield return null;
     }
 

@@ -37,24 +37,32 @@ public class LevelObjectTests : Scene
     Host.Step(0.05f, 20);
     Assert.False(player.manualMove);
 
+    var monster = Scenes.Make("Monster", null, "Monster").AddComponent<Collider>();
+    bottom.SendMessage("OnTriggerEnter", monster);
+    Assert.False(highlight.on);
+    ladder.SendMessage("OnMouseUp");
+    Assert.False(player.manualMove);
+
     bottom.SendMessage("OnTriggerEnter", body);
     Assert.True(highlight.on);
     bottom.SendMessage("OnTriggerExit", body);
     Assert.False(highlight.on);
+    ladder.SendMessage("OnMouseUp");
+    Assert.False(player.manualMove);
     bottom.SendMessage("OnTriggerEnter", body);
     ladder.SendMessage("OnMouseUp");
     Assert.False(highlight.on);
     Assert.True(player.manualMove);
     Host.Step(0.05f, 40);
     Assert.Equal(1, anim.parameters["Take"]);
-    Close(new Vector3(0, 1.65f, 0), player.transform.position);
+    Close(new Vector3(0, 0.825f, 0), player.transform.position);
 
     top.SendMessage("OnTriggerEnter", body);
     Host.Step(0.05f);
     Assert.Equal(0, anim.parameters["Take"]);
     Host.Step(0.05f, 25);
     Assert.False(player.manualMove);
-    Close(new Vector3(0, 2.3f, -0.3f), player.transform.position);
+    Close(new Vector3(0, 1.475f, -0.3f), player.transform.position);
 
     player.transform.position = new Vector3(0, 3, 2);
     top.SendMessage("OnTriggerEnter", body);
@@ -63,7 +71,7 @@ public class LevelObjectTests : Scene
     Assert.True((player.transform.position - new Vector3(0, 3, 1)).magnitude < 0.1f);
     Host.Step(0.05f, 20);
     Assert.Equal(-1, anim.parameters["Take"]);
-    Assert.True(player.transform.position.y < 2.6f);
+    Assert.InRange(player.transform.position.y, 2.6f, 2.8f);
     bottom.SendMessage("OnTriggerEnter", body);
     Host.Step(0.05f, 2);
     Assert.Equal(0, anim.parameters["Take"]);
