@@ -46,6 +46,10 @@ public class MonsterController : MonoBehaviour
 
         mOrigin = mTransform.position;
 
+        if(!Application.isPlaying)
+        {
+            return;
+        }
         StartCoroutine(aiRoutine());
     }
 
@@ -140,7 +144,7 @@ public class MonsterController : MonoBehaviour
 
     void updateMovement(Vector3 move)
     {
-        Vector3 v = move * speed * GameTime.deltaTime;
+        Vector3 v = move * speed * GameTime.timeScale;
         mAnimator.SetFloat("Speed", v.sqrMagnitude);
         mController.SimpleMove(v);
 

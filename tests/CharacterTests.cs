@@ -117,7 +117,7 @@ public class CharacterTests : Scene
     var controller = monster.AddComponent<MonsterController>();
     controller.destinations = destinations;
     controller.restTime = 1;
-    controller.speed = 120;
+    controller.speed = 2;
     return controller;
   }
 
