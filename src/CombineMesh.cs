@@ -14,7 +14,7 @@ public class CombineMesh : MonoBehaviour
     for (var i = 0; i < mFilters.Length; ++i)
     {
       combine[i].mesh = mFilters[i].sharedMesh;
-      combine[i].transform = mFilters[i].transform.localToWorldMatrix;
+      combine[i].transform = transform.worldToLocalMatrix * mFilters[i].transform.localToWorldMatrix;
       mFilters[i].gameObject.SetActive(false);
     }
 

@@ -267,6 +267,13 @@ namespace UnityEngine
     public Matrix4x4 localToWorldMatrix =>
       (mParent == null ? Matrix4x4.identity : mParent.localToWorldMatrix) * Matrix4x4.TRS(localPosition, localRotation, localScale);
 
+    // The inverse of localToWorldMatrix: undoes the translation, then the rotation, then the scale.
+    public Matrix4x4 worldToLocalMatrix =>
+      Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1 / localScale.x, 1 / localScale.y, 1 / localScale.z)) *
+      Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(localRotation), new Vector3(1, 1, 1)) *
+      Matrix4x4.TRS(-localPosition, Quaternion.identity, new Vector3(1, 1, 1)) *
+      (mParent == null ? Matrix4x4.identity : mParent.worldToLocalMatrix);
+
     public Transform Find(string n) => children.FirstOrDefault(t => t.name == n);
 
     public void Translate(Vector3 translation, Space relativeTo) =>

@@ -102,10 +102,11 @@ public class HelperTests : Scene
   }
 
   [Fact]
-  public void CombineMeshJoinsChildMeshesInWorldSpace()
+  public void CombineMeshJoinsChildMeshesInItsOwnSpace()
   {
     var root = Scenes.Make("Root");
     root.transform.position = new Vector3(0, 0, 5);
+    root.transform.localScale = new Vector3(2, 2, 2);
     root.AddComponent<MeshCollider>();
     var parts = new[] { new Vector3(1, 0, 0), new Vector3(0, 2, 0) };
     foreach (var p in parts)
@@ -117,7 +118,7 @@ public class HelperTests : Scene
     root.AddComponent<CombineMesh>();
     Host.Step();
     var mesh = root.GetComponent<MeshFilter>().mesh;
-    Assert.Equal(new[] { new Vector3(1, 0, 5), new Vector3(1, 1, 5), new Vector3(0, 2, 5), new Vector3(0, 3, 5) }, mesh.vertices);
+    Assert.Equal(new[] { new Vector3(1, 0, 0), new Vector3(1, 1, 0), new Vector3(0, 2, 0), new Vector3(0, 3, 0) }, mesh.vertices);
     Assert.Equal(new[] { 0, 1, 1, 2, 3, 3 }, mesh.triangles);
     Assert.Same(mesh, root.GetComponent<MeshCollider>().sharedMesh);
     Assert.True(root.activeSelf);
