@@ -26,14 +26,14 @@ public class UIButtonScaleJelly : MonoBehaviour
 	
 	void OnEnable()
 	{
-        if (mTweenScale == null)
-        {
-            mTweenScale = GetComponent<TweenScale>();
-            if (mTweenScale == null) mTweenScale = gameObject.AddComponent<TweenScale>();
-        }
-
         // OnEnable runs before Start, so mScale must be captured here before the first frame.
         if (!mStarted) Start();
+
+        if (mTweenScale == null)
+        {
+            mTweenScale = tweenTarget.GetComponent<TweenScale>();
+            if (mTweenScale == null) mTweenScale = tweenTarget.gameObject.AddComponent<TweenScale>();
+        }
 
         StartCoroutine(jellying());
 	}
@@ -65,7 +65,7 @@ public class UIButtonScaleJelly : MonoBehaviour
 
     IEnumerator jellying()
     {
-        float t = Random.Range(0, 1);
+        float t = Random.Range(0f, 1f);
         float flickTimer = 0;
         float flickRate = 0;
 

@@ -22,6 +22,8 @@ namespace UnityEngine
     static readonly System.Random gRandom = new System.Random();
     // Integer range: max is excluded.
     public static int Range(int min, int max) => min >= max ? min : gRandom.Next(min, max);
+    // Float range between min and max.
+    public static float Range(float min, float max) => min + (float)gRandom.NextDouble() * (max - min);
   }
 
   public struct Vector2

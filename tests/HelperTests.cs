@@ -73,6 +73,19 @@ public class HelperTests : Scene
     Close(0.07f, Wobble());
     jelly.enabled = false;
     Assert.Equal(new Vector3(2, 2, 2), button.transform.localScale);
+
+    var card = Scenes.Make("Card");
+    var face = Scenes.Make("Face", card.transform);
+    face.transform.localScale = new Vector3(3, 3, 3);
+    card.SetActive(false);
+    var faceJelly = card.AddComponent<UIButtonScaleJelly>();
+    faceJelly.tweenTarget = face.transform;
+    card.SetActive(true);
+    Host.Step(0.01f, 3);
+    Assert.Equal(new Vector3(1, 1, 1), card.transform.localScale);
+    Close(3.07f, face.transform.localScale.z);
+    faceJelly.enabled = false;
+    Assert.Equal(new Vector3(3, 3, 3), face.transform.localScale);
   }
 
   [Fact]
