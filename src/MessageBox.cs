@@ -85,6 +85,8 @@ public class MessageBox : MonoBehaviour
     {
       displayedStr += nextStr[i];
       GetComponentInChildren<UILabel>().text = displayedStr;
+      // Restarts the auto-hide countdown per character, so it ends only after the whole message.
+      mTimer = hideTime;
       yield return new WaitForSeconds(0.1f);
     }
   }

@@ -54,6 +54,14 @@ public class HelperTests : Scene
     Assert.Equal(1, box.transform.localScale.x);
     Host.Step(0.05f, 16);
     Assert.True(box == null);
+
+    messenger.messages = new[] { "Hello there, friend" };
+    messenger.SendMessage("OnMouseUp");
+    box = UnityEngine.Object.FindObjectOfType<MessageBox>();
+    Host.Step(0.05f, 50);
+    Assert.Equal("Hello there, friend", box.GetComponentInChildren<UILabel>().text);
+    Host.Step(0.05f, 30);
+    Assert.True(box == null);
   }
 
   [Fact]
