@@ -270,8 +270,8 @@ namespace UnityEngine
     // The inverse of localToWorldMatrix: undoes the translation, then the rotation, then the scale.
     public Matrix4x4 worldToLocalMatrix =>
       Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1 / localScale.x, 1 / localScale.y, 1 / localScale.z)) *
-      Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(localRotation), new Vector3(1, 1, 1)) *
-      Matrix4x4.TRS(-localPosition, Quaternion.identity, new Vector3(1, 1, 1)) *
+      Matrix4x4.Rotate(Quaternion.Inverse(localRotation)) *
+      Matrix4x4.TRS(-localPosition, Quaternion.identity, Vector3.one) *
       (mParent == null ? Matrix4x4.identity : mParent.worldToLocalMatrix);
 
     public Transform Find(string n) => children.FirstOrDefault(t => t.name == n);
