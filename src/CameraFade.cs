@@ -36,7 +36,7 @@ public class CameraFade : MonoBehaviour
 
     if (awakeWithFade)
     {
-      fade(Color.black, new Color(0, 0, 0, 0), 1.0f);
+      fade(Color.black, Color.clear, 1.0f);
     }
   }
 

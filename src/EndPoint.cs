@@ -34,7 +34,7 @@ public class EndPoint : MonoBehaviour
     yield return new WaitForSeconds(0.5f);
     yield return col.GetComponent<PlayerController>().exult();
 
-    yield return CameraFade.instance.fade(new Color(0, 0, 0, 0), Color.black, 1.0f);
+    yield return CameraFade.instance.fade(Color.clear, Color.black, 1.0f);
 
     var data = new StageData();
     data.stageNumber = currentLevel;

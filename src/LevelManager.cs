@@ -28,7 +28,7 @@ public class LevelManager : MonoBehaviour
   IEnumerator loading(string levelName)
   {
     // The level loads only after the fade to black finishes.
-    yield return CameraFade.instance.fade(new Color(0, 0, 0, 0), Color.black, 1.0f);
+    yield return CameraFade.instance.fade(Color.clear, Color.black, 1.0f);
     Application.LoadLevel(levelName);
   }
 }

@@ -205,7 +205,7 @@ public class MonsterController : MonoBehaviour
     {
         Vector3 euler = Quaternion.LookRotation(v).eulerAngles;
         // Keeps yaw only, so the body stays upright.
-        euler.Scale(new Vector3(0, 1, 0));
+        euler.Scale(Vector3.up);
         mTransform.rotation = Quaternion.Euler(euler);
     }
 

@@ -74,7 +74,7 @@ public class PerspectiveManager : MonoBehaviour
 
     void Start()
     {
-        CameraFade.instance.fade(Color.black, new Color(0, 0, 0, 0), 1);
+        CameraFade.instance.fade(Color.black, Color.clear, 1);
 
         mCurrentPosition = mTransform.position;
         mCurrentDistance = distance;

@@ -22,7 +22,7 @@ public class PerspectiveSwitcher : MonoBehaviour
         int count = 0;
         if(Button("To 2D(0,0,0)", count++))
         {
-            mPerspectiveManager.switchView(new Vector3(0, 0, 0), true);
+            mPerspectiveManager.switchView(Vector3.zero, true);
         }
         if(Button("To 3D(45,45,0)", count++))
         {

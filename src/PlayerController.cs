@@ -125,7 +125,7 @@ public class PlayerController : MonoBehaviour
     public void lookRotation(Vector3 v)
     {
         Vector3 euler = Quaternion.LookRotation(v).eulerAngles;
-        euler.Scale(new Vector3(0, 1, 0));
+        euler.Scale(Vector3.up);
         mTransform.rotation = Quaternion.Euler(euler);
     }
 

@@ -49,13 +49,13 @@ public class PopEffect : MonoBehaviour
 
             if(isShow && lerpTime < 0)
             {
-                mTransform.localScale = new Vector3(1, 1, 1);
+                mTransform.localScale = Vector3.one;
                 break;
             }
 
             if(!isShow && lerpTime > time)
             {
-                mTransform.localScale = new Vector3(0, 0, 0);
+                mTransform.localScale = Vector3.zero;
                 break;
             }
 

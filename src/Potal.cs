@@ -26,7 +26,7 @@ public class Potal : MonoBehaviour
         // Leaving while in 3D switches to the 2D front view.
         if(PerspectiveManager.is3D && mReady)
         {
-            FindObjectOfType<PerspectiveManager>().switchView(new Vector3(0, 0, 0), true);
+            FindObjectOfType<PerspectiveManager>().switchView(Vector3.zero, true);
         }
         mReady = false;
     }

@@ -29,7 +29,7 @@ public class StageCard : MonoBehaviour
         {
             yield break;
         }
-        yield return CameraFade.instance.fade(new Color(0, 0, 0, 0), Color.black, 0.5f);
+        yield return CameraFade.instance.fade(Color.clear, Color.black, 0.5f);
         Application.LoadLevel("scLevel" + stageNumber);
     }
 

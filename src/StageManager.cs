@@ -24,7 +24,7 @@ public class StageManager : MonoBehaviour
     void Awake()
     {
         mDatas = new StageData[5];
-        for(int i = 0; i < 5; i++)
+        for(int i = 0; i < mDatas.Length; i++)
         {
             int stageNumber = i + 1;
             StageData data = new StageData();

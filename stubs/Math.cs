@@ -262,6 +262,7 @@ namespace UnityEngine
     public float r, g, b, a;
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public Color(float r, float g, float b) : this(r, g, b, 1) { }
+    public static Color clear => new Color(0, 0, 0, 0);
     public static Color black => new Color(0, 0, 0);
     public static Color yellow => new Color(1, 0.92f, 0.016f);
     public static Color cyan => new Color(0, 1, 1);
