@@ -39,12 +39,7 @@ public class StageCard : MonoBehaviour
         // states needs three entries.
         for(int i = 0; i < 3; i++)
         {
-            bool isClear = false;
-            if(i == (int)state)
-            {
-                isClear = true;
-            }
-            states[i].SetActive(isClear);
+            states[i].SetActive(i == (int)state);
         }
         chain.SetActive(state == StageData.State.Lock);
     }
@@ -53,12 +48,7 @@ public class StageCard : MonoBehaviour
         // Shows the first count of three stars. stars needs three entries.
         for(int i = 0; i < 3; i++)
         {
-            bool isClear = false;
-            if(i < count)
-            {
-                isClear = true;
-            }
-            stars[i].SetActive(isClear);
+            stars[i].SetActive(i < count);
         }
     }
 }
