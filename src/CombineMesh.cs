@@ -6,16 +6,16 @@ public class CombineMesh : MonoBehaviour
 {
   void Start()
   {
-    var mFilters = GetComponentsInChildren<MeshFilter>();
-    var combine = new CombineInstance[mFilters.Length];
+    var filters = GetComponentsInChildren<MeshFilter>();
+    var combine = new CombineInstance[filters.Length];
 
     // The child filters include this object's own filter, so its mesh is merged and the object
     // itself is deactivated too.
-    for (var i = 0; i < mFilters.Length; ++i)
+    for (var i = 0; i < filters.Length; ++i)
     {
-      combine[i].mesh = mFilters[i].sharedMesh;
-      combine[i].transform = transform.worldToLocalMatrix * mFilters[i].transform.localToWorldMatrix;
-      mFilters[i].gameObject.SetActive(false);
+      combine[i].mesh = filters[i].sharedMesh;
+      combine[i].transform = transform.worldToLocalMatrix * filters[i].transform.localToWorldMatrix;
+      filters[i].gameObject.SetActive(false);
     }
 
     var filter = GetComponent<MeshFilter>();
